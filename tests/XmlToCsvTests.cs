@@ -33,21 +33,26 @@ namespace Moor.XmlConversionLibrary.Tests
         }
 
         [Fact]
-        public void ExportToCsv_WritesHeaderAndRecordsInTheEncoding()
+        public void ExportToCsv_WritesAlignedQuotedRowsInTheEncodingOnEachExport()
         {
             var customer = new DataTable("Customer");
             customer.Columns.Add("Id");
             customer.Columns.Add("Name");
-            customer.Rows.Add("1", "Ann");
-            customer.Rows.Add("2", "Bob");
+            customer.Columns.Add("City");
+            customer.Rows.Add("1", "Smith, Ann", "Oslo");
+            customer.Rows.Add("2", null, "Rome");
+            customer.Rows.Add("3", "Bob \"B\"", "");
+            customer.Rows.Add("4", "line1\r\nline2", null);
             var converter = new XmlToCsvUsingLinq(WriteDataSet(customer));
             var csvPath = Path.GetTempFileName();
 
             converter.ExportToCsv("Customer", csvPath, Encoding.Unicode);
+            converter.ExportToCsv("Customer", csvPath, Encoding.Unicode);
 
-            var expected = string.Join("", new[] { "Id,Name", "1,Ann", "2,Bob" }.Select(line => line + System.Environment.NewLine));
+            var lines = new[] { "Id,Name,City", "1,\"Smith, Ann\",Oslo", "2,,Rome", "3,\"Bob \"\"B\"\"\",", "4,line1-line2," };
+            var expected = string.Concat(lines.Select(line => line + System.Environment.NewLine));
             Assert.Equal(Encoding.Unicode.GetPreamble().Concat(Encoding.Unicode.GetBytes(expected)), File.ReadAllBytes(csvPath));
-            Assert.Equal(new Dictionary<int, string> { [0] = "Id", [1] = "Name" }, converter.HeaderColumnNameCollection);
+            Assert.Equal(new Dictionary<int, string> { [0] = "Id", [1] = "Name", [2] = "City" }, converter.HeaderColumnNameCollection);
         }
 
         [Fact]

@@ -8,7 +8,7 @@ namespace Moor.XmlConversionLibrary.XmlToCsvStrategy
     {
         protected XmlToCsvStrategyBase()
         {
-            // Keys are column positions starting at ColumnCount; 64 is only the starting capacity,
+            // Keys are column positions starting at 0; 64 is only the starting capacity,
             // not a limit.
             HeaderColumnNameCollection= new Dictionary<int, string>(64);
             TableNameCollection = new Collection<string>();

@@ -32,9 +32,10 @@ namespace Moor.XmlConversionLibrary.XmlToCsvStrategy
         public override void ExportToCsv(string xmlTableName, string csvDestinationFilePath, Encoding encoding)
         {
             _csvDestinationFilePath = csvDestinationFilePath;
-            // ColumnCount is not reset with the dictionary, so a second export numbers its header
+            // ColumnCount is reset with the dictionary, so no second export numbers its header
             // keys after the first export's columns.
             HeaderColumnNameCollection.Clear();
+            ColumnCount = 0;
             _csvDestinationFilePath = csvDestinationFilePath;
             using (var reader = System.Xml.XmlReader.Create(_xmlSourceFilePath))
             {
@@ -46,9 +47,9 @@ namespace Moor.XmlConversionLibrary.XmlToCsvStrategy
                 var writer = new StreamWriter(fileSt, encoding);                
                 var header = string.Empty;
 
-                // The header uses the first record's fields; later records with other or missing
+                // The header names each field that any record holds, in the order first seen, so no
                 // fields shift columns under it.
-                foreach (var element in items.Take(1).Descendants())
+                foreach (var element in items.Descendants().Where(el => !HeaderColumnNameCollection.ContainsValue(el.Name.ToString())))
                 {
                     HeaderColumnNameCollection.Add(ColumnCount, element.Name.ToString());
                     header += element.Name + ",";
@@ -63,19 +64,21 @@ namespace Moor.XmlConversionLibrary.XmlToCsvStrategy
                     {
                         var line = string.Empty;
                         var innerLines = string.Empty;
-                        foreach (var innerElements in element.Descendants())
+                        foreach (var columnName in HeaderColumnNameCollection.OrderBy(column => column.Key).Select(column => column.Value))
                         {
-                            // Values are joined without quoting, so a comma inside a value adds an
+                            // A field that the record lacks is empty; a value with a comma or double quote is
+                            // quoted (RFC 4180), so a comma inside a value adds no
                             // extra column.
-                            innerLines += innerElements.Value + ",";
+                            var value = element.Descendants(columnName).Select(el => el.Value).FirstOrDefault() ?? string.Empty;
+                            innerLines += (value.IndexOfAny(new[] { ',', '"' }) < 0 ? value : "\"" + value.Replace("\"", "\"\"") + "\"") + ",";
 
                         }
 
                         line += innerLines;
-                        // Only Environment.NewLine pairs become "-"; a lone line feed still breaks
+                        // The XML reader hands every line break as a line feed; each becomes "-" so it cannot break
                         // the row.
-                        line = line.Replace(Environment.NewLine, "-");
-                        writer.WriteLine(line.TrimEnd(','));
+                        line = line.Replace("\n", "-");
+                        writer.WriteLine(line.Remove(line.Length - 1));
                     }
 
                     writer.Close();
