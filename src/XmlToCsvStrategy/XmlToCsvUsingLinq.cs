@@ -36,7 +36,6 @@ namespace Moor.XmlConversionLibrary.XmlToCsvStrategy
             // keys after the first export's columns.
             HeaderColumnNameCollection.Clear();
             ColumnCount = 0;
-            _csvDestinationFilePath = csvDestinationFilePath;
             using (var reader = System.Xml.XmlReader.Create(_xmlSourceFilePath))
             {
                 var items = reader
