@@ -1,6 +1,5 @@
 namespace Moor.XmlConversionLibrary.XmlToCsvStrategy
 {
-    using System;
     using System.Data;
     using System.IO;
     using System.Linq;    
